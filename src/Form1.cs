@@ -78,9 +78,6 @@ namespace TelePrompt
 			}
 		}
 
-		/// <summary>
-		/// Any item without a case here (e.g. "Blue") falls back to black.
-		/// </summary>
 		public Brush CurrentBrush 
 		{ get{ switch ( ddFontColor.SelectedItem.ToString().ToLower() )
 				 {
@@ -90,6 +87,7 @@ namespace TelePrompt
 					case "gray" : return Brushes.Gray; 
 					case "green" : return Brushes.Green; 
 					case "yellow" : return Brushes.Yellow;
+					case "blue" : return Brushes.Blue;
 					default: return Brushes.Black;
 				 } 
 			} 
@@ -102,6 +100,7 @@ namespace TelePrompt
 					 case "gray" : return Color.Gray; 
 					 case "green" : return Color.Green; 
 					 case "yellow" : return Color.Yellow;
+					 case "blue" : return Color.Blue;
 					 default: return Color.Black; 
 				 } 
 			  } 
@@ -738,12 +737,11 @@ namespace TelePrompt
 				}
 			}
 
-			orgin = new RectangleF(leftMargin, topOffset-lineHeight, totalWidth, pageY);
+			orgin = new RectangleF(leftMargin, topOffset, totalWidth, pageY);
 			sf.Alignment = StringAlignment.Center;
 			g.DrawString(  "-finis-" , _font, Brushes.Red, orgin, sf );
-			// The image height is the Y of the -finis- line, which is one lineHeight above the
-			// final topOffset.
-			TextExtentY = Convert.ToInt32(orgin.Y);
+			// -finis- stands on its own line below the text, and the image ends below it.
+			TextExtentY = Convert.ToInt32(orgin.Y + lineHeight);
 
 			// Mirror text for back of jpg if using vertical or horizontal flip
 			if( VerticalMirror )
