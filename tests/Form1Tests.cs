@@ -56,7 +56,7 @@ namespace TelePrompt.Tests
 		}
 
 		[Fact]
-		public void StartShowsLastSpeechAndFontSizeList()
+		public void StartShowsLastSpeechFontSizeListAndSponsor()
 		{
 			using (Form1 form = new Form1())
 			{
@@ -70,6 +70,7 @@ namespace TelePrompt.Tests
 				Assert.Equal(new[] { "Small", "Medium", "Large", "Huge" }, sizes.Items.Cast<string>());
 				Assert.Equal(1, sizes.SelectedIndex);
 				Assert.Equal(36, form.FontSize);
+				Assert.Contains("linking www.sponsor-site.example on your website", Find<LinkLabel>(form, "linkLabel1").Text);
 			}
 		}
 	
