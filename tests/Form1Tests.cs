@@ -73,7 +73,7 @@ namespace TelePrompt.Tests
 				Assert.Contains("linking www.sponsor-site.example on your website", Find<LinkLabel>(form, "linkLabel1").Text);
 			}
 		}
-	
+
 		[Fact]
 		public void StartSavesSpeechDrawsImageWritesPageAndOpensPrompter()
 		{
@@ -121,7 +121,7 @@ namespace TelePrompt.Tests
 				Assert.Empty(Application.OpenForms.OfType<Scroller>());
 			}
 		}
-	
+
 		[Theory]
 		[InlineData(1)]
 		[InlineData(3)]
