@@ -504,6 +504,7 @@ namespace TelePrompt
 			Cursor = Cursors.WaitCursor;
 
 			_offset = 0;
+			TextExtentX = 0;
 
 			if( textBox1.Text.Length == 0 )
 			{

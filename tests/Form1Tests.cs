@@ -91,15 +91,25 @@ namespace TelePrompt.Tests
 				Assert.Equal(speech, File.ReadAllText("Speech.txt"));
 				string page = File.ReadAllText("Prompter.tmp.html");
 				Assert.DoesNotContain("[[", page);
+				int firstWidth;
 				using (Bitmap image = new Bitmap("Speech.jpg"))
 				{
 					Assert.Contains("<img src=\"Speech.jpg\" width=\"" + image.Width + "\" height=\"" + image.Height + "\">", page);
+					firstWidth = image.Width;
 				}
 				Assert.Contains("bgcolor=\"White\"", page);
 				Assert.Contains("var reverse = true;", page);
 				Assert.Contains("}, 30 );", page);
 				Scroller prompter = Application.OpenForms.OfType<Scroller>().Single();
 				Assert.Equal(Path.GetFullPath("Prompter.tmp.html"), prompter.axWebBrowser1.LocationURL);
+
+				// A shorter speech started again gets a narrower image.
+				Find<TextBox>(form, "textBox1").Text = "Amen";
+				Start(form);
+				using (Bitmap image = new Bitmap("Speech.jpg"))
+				{
+					Assert.True(image.Width < firstWidth / 2, image.Width + " of " + firstWidth);
+				}
 			}
 		}
 
