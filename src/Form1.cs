@@ -532,6 +532,8 @@ namespace TelePrompt
 			Bitmap bmp = new Bitmap( (int)(this.Width * .9), 25 );
 			Graphics g = System.Drawing.Graphics.FromImage(bmp);
 			PrintText(bmp, g);
+			g.Dispose();
+			bmp.Dispose();
 			// NextChar consumed the whole text in the measuring pass; without this reset the
 			// second pass would draw nothing.
 			_offset = 0;
@@ -549,6 +551,8 @@ namespace TelePrompt
 
 				// save jpg into exe folder.
 				jpgBmp.Save( IMAGE_FILE_NAME, System.Drawing.Imaging.ImageFormat.Jpeg );
+				g.Dispose();
+				_font.Dispose();
 			}
 			catch( Exception ex )
 			{
@@ -596,6 +600,7 @@ namespace TelePrompt
 			_text = _text.Replace( "[[ScrollSpeed]]", validMin.ToString() );
 			_text = _text.Replace( "[[ImageHeight]]", jpgBmp.Height.ToString() );
 			_text = _text.Replace( "[[ImageWidth]]", jpgBmp.Width.ToString() );
+			jpgBmp.Dispose();
 
 
 			// Output file is "Prompter.tmp.html"; the template itself is left unchanged.
