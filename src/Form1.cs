@@ -144,7 +144,7 @@ namespace TelePrompt
 				return NewLine;
 			}
 
-			return (int)_text[_offset++];
+			return _text[_offset++];
 		}
 
 		private System.ComponentModel.Container components = null;
@@ -685,7 +685,7 @@ namespace TelePrompt
 					{
 						// Blanks are not measured, so trailing whitespace alone never forces a
 						// wrap.
-						iLastWhiteSpace = (int)lineBuilder.Length-1;
+						iLastWhiteSpace = lineBuilder.Length-1;
 						continue;
 					}
 				}
