@@ -672,7 +672,7 @@ namespace TelePrompt
 			float lineHeight = sz.Height * 2;
 
 			int iLastWhiteSpace = -1;
-			int ch = -1;
+			int ch = Eos;
 
 			while (true) 
 			{
