@@ -117,8 +117,8 @@ namespace TelePrompt
 		private bool NextCharIsNewLine() 
 		{
 			int neededChars = System.Environment.NewLine.Length;
-			int remaning = _text.Length - _offset;
-			if ( remaning < neededChars ) 
+			int remaining = _text.Length - _offset;
+			if ( remaining < neededChars ) 
 				return false;
 
 			char[] cNewlines = System.Environment.NewLine.ToCharArray();
@@ -662,7 +662,7 @@ namespace TelePrompt
 			float[] rgiTabs = { 30, 60, 90 };
 			sf.SetTabStops(0, rgiTabs);
 
-			RectangleF	orgin;
+			RectangleF	origin;
 			Brush	theBrush = CurrentBrush;
 			
 			// Line height comes from one "X". Lines after the first are spaced at twice that.
@@ -727,8 +727,8 @@ namespace TelePrompt
 						sf.Alignment = cbxCentered.Checked ? StringAlignment.Center : StringAlignment.Near;
 
 						// Only the first line (topOffset still 0) uses the single glyph height.
-						orgin = new RectangleF(leftMargin, topOffset, totalWidth, (topOffset < 1) ? sz.Height : lineHeight);
-						g.DrawString(lineBuilder.ToString(), _font, theBrush, orgin, sf);
+						origin = new RectangleF(leftMargin, topOffset, totalWidth, (topOffset < 1) ? sz.Height : lineHeight);
+						g.DrawString(lineBuilder.ToString(), _font, theBrush, origin, sf);
 					}
 					topOffset  += lineHeight;
 					pageY  += lineHeight;
@@ -743,11 +743,11 @@ namespace TelePrompt
 				}
 			}
 
-			orgin = new RectangleF(leftMargin, topOffset, totalWidth, pageY);
+			origin = new RectangleF(leftMargin, topOffset, totalWidth, pageY);
 			sf.Alignment = StringAlignment.Center;
-			g.DrawString(  "-finis-" , _font, Brushes.Red, orgin, sf );
+			g.DrawString(  "-finis-" , _font, Brushes.Red, origin, sf );
 			// -finis- stands on its own line below the text, and the image ends below it.
-			TextExtentY = Convert.ToInt32(orgin.Y + lineHeight);
+			TextExtentY = Convert.ToInt32(origin.Y + lineHeight);
 
 			// Mirror text for back of jpg if using vertical or horizontal flip
 			if( VerticalMirror )
